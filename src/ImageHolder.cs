@@ -7,7 +7,7 @@ namespace BattleMeister
 {
     public static class ImageHolder
     {
-        public enum TerrainLight { LIGHT_100 = 0, LIGHT_75 = 1, LIGHT_50 = 2, NUM_LIGHTS = 3 };
+        public enum TerrainLight { LIGHT_100 = 0, LIGHT_75 = 1, LIGHT_50 = 2, DARK_50 = 3, NUM_LIGHTS = 4 };
         public enum ArmySize { TINY = 0, SMALL = 1, MEDIUM = 2, LARGE = 3, HUGE = 4, NUM_ARMYSIZES = 5, INVALID = 6 };
         public enum ArmyColor { YELLOW = 0, RED = 1, WHITE = 2, GRAY = 3, CYAN = 4, NUM_SIDES = 5, INVALID = 6 };
         public enum ArmyAlpha { ALPHA_100 = 0, ALPHA_75 = 1, ALPHA_50 = 2, ALPHA_25 = 3, NUM_ALPHAS = 4, INVALID = 5 };
@@ -70,16 +70,16 @@ namespace BattleMeister
         {
             string ret;
 
-            if ((ret = LoadASound("sounds\\shoot.wav", ref _shoot)) != null)
+            if ((ret = LoadASound("sounds/shoot.wav", ref _shoot)) != null)
                 return ret;
 
-            if ((ret = LoadASound("sounds\\atkFire.wav", ref _atkFire)) != null)
+            if ((ret = LoadASound("sounds/atkFire.wav", ref _atkFire)) != null)
                 return ret;
 
-            if ((ret = LoadASound("sounds\\defFire.wav", ref _defFire)) != null)
+            if ((ret = LoadASound("sounds/defFire.wav", ref _defFire)) != null)
                 return ret;
 
-            if ((ret = LoadASound("sounds\\shortScream.wav", ref _shortScream)) != null)
+            if ((ret = LoadASound("sounds/shortScream.wav", ref _shortScream)) != null)
                 return ret;
 
             return null;
@@ -136,22 +136,22 @@ namespace BattleMeister
         {
             string ret;
 
-            if ((ret = Load32Bpp("Images\\splat.gif", ref splatBitmap)) != null)
+            if ((ret = Load32Bpp("Images/splat.gif", ref splatBitmap)) != null)
                 return ret;
 
-            if ((ret = Load32Bpp("Images\\cross.gif", ref crossBitmap)) != null)
+            if ((ret = Load32Bpp("Images/cross.gif", ref crossBitmap)) != null)
                 return ret;
 
-            if ((ret = Load32Bpp("Images\\forest.gif", ref forestBitmap)) != null)
+            if ((ret = Load32Bpp("Images/forest.gif", ref forestBitmap)) != null)
                 return ret;
 
-            if ((ret = Load32Bpp("Images\\rough.gif", ref roughBitmap)) != null)
+            if ((ret = Load32Bpp("Images/rough.gif", ref roughBitmap)) != null)
                 return ret;
 
-            if ((ret = Load32Bpp("Images\\capital.gif", ref capitalBitmap)) != null)
+            if ((ret = Load32Bpp("Images/capital.gif", ref capitalBitmap)) != null)
                 return ret;
 
-            if ((ret = Load32Bpp("Images\\town.gif", ref townBitmap)) != null)
+            if ((ret = Load32Bpp("Images/town.gif", ref townBitmap)) != null)
                 return ret;
 
             if ((ret = LoadCSOFile("army", armyBitmap)) != null)
@@ -216,7 +216,7 @@ namespace BattleMeister
             Bitmap bmap = null;
 
             // Create the red or CSO full alpha [5 sizes].
-            if ((image = new Bitmap("Images\\red" + imtype + "1.gif")) == null)
+            if ((image = new Bitmap("Images/red" + imtype + "1.gif")) == null)
                 return "Unable to load red" + imtype + "1.gif!";
 
             if ((bmap = new Bitmap(image)) == null)
@@ -229,7 +229,7 @@ namespace BattleMeister
             if ((ret = createCSOAlpha(imtype, ArmyColor.RED, cso, "red", ArmySize.TINY)) != null)
                 return ret;
 
-            if ((image = new Bitmap("Images\\red" + imtype + "2.gif")) == null)
+            if ((image = new Bitmap("Images/red" + imtype + "2.gif")) == null)
                 return "Unable to load red" + imtype + "2.gif!";
 
             if ((bmap = new Bitmap(image)) == null)
@@ -241,7 +241,7 @@ namespace BattleMeister
             if ((ret = createCSOAlpha(imtype, ArmyColor.RED, cso, "red", ArmySize.SMALL)) != null)
                 return ret;
 
-            if ((image = new Bitmap("Images\\red" + imtype + "3.gif")) == null)
+            if ((image = new Bitmap("Images/red" + imtype + "3.gif")) == null)
                 return "Unable to load red" + imtype + "3.gif!";
 
             if ((bmap = new Bitmap(image)) == null)
@@ -253,7 +253,7 @@ namespace BattleMeister
             if ((ret = createCSOAlpha(imtype, ArmyColor.RED, cso, "red", ArmySize.MEDIUM)) != null)
                 return ret;
 
-            if ((image = new Bitmap("Images\\red" + imtype + "4.gif")) == null)
+            if ((image = new Bitmap("Images/red" + imtype + "4.gif")) == null)
                 return "Unable to load red" + imtype + "4.gif!";
 
             if ((bmap = new Bitmap(image)) == null)
@@ -265,7 +265,7 @@ namespace BattleMeister
             if ((ret = createCSOAlpha(imtype, ArmyColor.RED, cso, "red", ArmySize.LARGE)) != null)
                 return ret;
 
-            if ((image = new Bitmap("Images\\red" + imtype + "5.gif")) == null)
+            if ((image = new Bitmap("Images/red" + imtype + "5.gif")) == null)
                 return "Unable to load red" + imtype + "5.gif!";
 
             if ((bmap = new Bitmap(image)) == null)
@@ -296,6 +296,9 @@ namespace BattleMeister
 
                 terrainBitmap[ter, (int)TerrainLight.LIGHT_50] = new Bitmap(terrainBitmap[ter, (int)TerrainLight.LIGHT_100]);
                 ImageUtil.darkenBitmap(terrainBitmap[ter, (int)TerrainLight.LIGHT_50], 50);
+
+                terrainBitmap[ter, (int)TerrainLight.DARK_50] = new Bitmap(terrainBitmap[ter, (int)TerrainLight.LIGHT_100]);
+                ImageUtil.darkenBitmap(terrainBitmap[ter, (int)TerrainLight.DARK_50], 25);
             }
 
             return null;
