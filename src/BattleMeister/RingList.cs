@@ -41,7 +41,7 @@ namespace BattleMeister
         {
             int boardx = -1;
             int boardy = -1;
-            int count = (int)(Utility.random.NextDouble() * 30);
+            int count = 1 + (int)(Utility.random.NextDouble() * 30);
             while (count > 0)
             {
                 int loopcount = count;
