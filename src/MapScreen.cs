@@ -136,7 +136,7 @@ namespace BattleMeister {
 
 	Point fromPt = new Point(col, row);
 
-	for(dir = Utility.HexDir.N; dir <= Utility.HexDir.S; dir++)
+	for(dir = Utility.HexDir.N; dir <= Utility.HexDir.LASTDIR; dir++)
 	{
 	    Army myArmy = sq.getArmy1();
 	    if(myArmy == null) 	    //no my more army to move
@@ -389,6 +389,7 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	    Div udiv = dlf.GetItem(i);
 	    if(mdl.Find(udiv.id) == null)  continue; // skip div if I should not move it
 	    udiv.toXY = toPt;
+	    udiv.isMoved = true;
 	    dlt.AddDiv(udiv);	//add div to toArmy
 	    dlf.RemoveIdx(i);	//remove div from fromArmy
 	    i--; //ArrayList just shifted down one!
@@ -1296,7 +1297,7 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	Square currSq = Utility.board.getSquare(col, row);
 	currSq.setCanMove(turnon, curSide);
 
-        for(Utility.HexDir dir=Utility.HexDir.N; dir <= Utility.HexDir.S; dir++)
+        for(Utility.HexDir dir=Utility.HexDir.N; dir <= Utility.HexDir.LASTDIR; dir++)
 	{
 	    cm = Utility.board.getHexinDir(col, row, dir);
 	    if(cm.X == -1) 

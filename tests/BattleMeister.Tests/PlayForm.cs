@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -26,6 +29,17 @@ namespace BattleMeister.Tests
             return f;
         }
 
+        // the same with a scenario file of the tests in place of the chosen one
+        public static PlayForm Play(string file)
+        {
+            PlayForm f = Start();
+            f.Continue();
+            Utility.scenario = new Scenario();
+            Assert.True(Utility.scenario.load(file));
+            f.Continue();
+            return f;
+        }
+
         public void ClickAt(int x, int y, MouseButtons button = MouseButtons.Left)
         {
             OnMouseDown(new MouseEventArgs(button, 1, x, y, 0));
@@ -34,6 +48,50 @@ namespace BattleMeister.Tests
         public void Continue()
         {
             ClickAt(ClientRectangle.Width - 60, ClientRectangle.Height - 35);
+        }
+
+        // the hex of a square as the map shows it now
+        public static Rectangle Hex(int col, int row)
+        {
+            HGrid h = Utility.dispc % 2 == 0 ? Utility.hgrid : Utility.ogrid;
+            return h.hpixel(Utility.mapXtoGrid(col), Utility.mapYtoGrid(row));
+        }
+
+        public void ClickArmy(int col, int row)
+        {
+            Rectangle r = Hex(col, row);
+            ClickAt(r.Right - 7, r.Y + 7);
+        }
+
+        public void ClickSquare(int col, int row, MouseButtons button = MouseButtons.Left)
+        {
+            Rectangle r = Hex(col, row);
+            ClickAt(r.X + 10, r.Bottom - 10, button);
+        }
+
+        // runs act on the next dialog of type T once ShowDialog shows it
+        public static void OnDialog<T>(Action<T> act) where T : Form
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                T d = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                if (d == null) return;
+                Application.Idle -= idle;
+                act(d);
+            };
+            Application.Idle += idle;
+        }
+
+        public static void Press(Form d, string button)
+        {
+            d.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
+        }
+
+        public static void MouseClick(Form d, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(d, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         }
     }
 }
