@@ -1,0 +1,59 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace BattleMeister.Tests
+{
+    public class TurnTests
+    {
+        static Point WhereIs(int divId)
+        {
+            for (int c = 0; c < Utility.board.getWmax(); c++)
+                for (int r = 0; r < Utility.board.getHmax(); r++)
+                {
+                    Square sq = Utility.board.getSquare(c, r);
+                    if ((sq.getArmy1() != null && sq.getArmy1().find(divId) != null)
+                        || (sq.getArmy2() != null && sq.getArmy2().find(divId) != null))
+                        return new Point(c, r);
+                }
+            return new Point(-1, -1);
+        }
+
+        [Fact]
+        public void EndOfTurnFightsTheBattleAndTheWinnerTakesTheSquare()
+        {
+            PlayForm f = PlayForm.Play("duel.scn");
+            PlayForm.OnDialog<ArmySplit>(d => PlayForm.Press(d, "Move All"));
+            f.ClickArmy(1, 2);
+            f.ClickSquare(2, 2, MouseButtons.Right);
+
+            PlayForm.OnDialog<Battle>(b => b.Close());
+            f.Continue();
+
+            Square sq = Utility.board.getSquare(2, 2);
+            Assert.Equal(ImageHolder.ArmyColor.RED, sq.own);
+            Assert.Equal(ImageHolder.ArmyColor.RED, sq.getArmy1().own);
+            Assert.Equal(3, sq.getArmy1().getDivList().Length);
+            Assert.Null(sq.getArmy2());
+            Assert.Equal(new Point(-1, -1), WhereIs(20));
+            // White's turn came and went: it built at its capital
+            Assert.Equal(ImageHolder.ArmyColor.WHITE, Utility.board.getSquare(4, 2).getArmy2().own);
+        }
+
+        [Fact]
+        public void ComputerBuildsOnItsRichestSquareAndMovesItsArmyOneHexTowardTheEnemy()
+        {
+            PlayForm f = PlayForm.Play("west.scn");
+            Player white = Utility.allist.get_player(ImageHolder.ArmyColor.WHITE);
+
+            f.Continue();
+
+            Army built = Utility.board.getSquare(0, 2).getArmy2();
+            Assert.Equal(Div.Type.INF, built.getDivList().GetItem(0).type);
+            Assert.Equal(300 + white.turnIncome - Div.INF_COST, white.money);
+            // from (1,2) one hex east, and no further that turn
+            Assert.Equal(2, WhereIs(20).X);
+            Assert.Equal(WhereIs(20), WhereIs(21));
+        }
+    }
+}
