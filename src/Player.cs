@@ -26,6 +26,11 @@ namespace BattleMeister
 			MyLog.WriteLine("Player '" + side + "', name='" + name + "', owner='" + owner + "', image='" + image + "', money=" + money, lvl);
 		}
 
+		public static Player copy(Player a)
+		{
+			return (Player)a.MemberwiseClone();
+		}
+
 		public void AdjustMoney(int amt)
 		{
 			money += amt;

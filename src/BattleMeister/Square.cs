@@ -122,7 +122,8 @@ namespace BattleMeister
 
         public void armyIDtoObj(UnitList unlist)
         {
-            army1 = unlist.find(army1ID);
+            Army a = unlist.find(army1ID);
+            army1 = a == null ? null : Army.copy(a);
         }
 
         public void updateScreenAreas()

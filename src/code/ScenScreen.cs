@@ -250,7 +250,7 @@ namespace BattleMeister
 
 			for ( int i = 0; i < radioList.Count; i++ )
 			{
-				radioList[i].setChecked( i == 0 );
+				radioList[i].setChecked( scenList[i] == Utility.scenario );
 				radioList[i].SetDefaultTextColor( );
 			}
 		}

@@ -127,12 +127,13 @@ namespace BattleMeister
         }
 
         /// <summary>
-        /// Makes a shallow copy of the given list.
+        /// Makes a copy of the given list and of its alliances.
         /// </summary>
         /// <param name="a">Original to copy from</param>
         public static AllianceList copy(AllianceList a)
         {
             AllianceList a2 = (AllianceList)a.MemberwiseClone();
+            a2.allist = a.allist.ConvertAll(Alliance.copy);
             return a2;
         }
 

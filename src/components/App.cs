@@ -458,12 +458,13 @@ namespace BattleMeister
         }
 
         /// <summary>
-        /// Makes a shallow copy of the given alliance.
+        /// Makes a copy of the given alliance and of its players.
         /// </summary>
         /// <param name="a">Original to copy from</param>
         public static Alliance copy(Alliance a)
         {
             Alliance a2 = (Alliance)a.MemberwiseClone();
+            a2.pllist = a.pllist.ConvertAll(Player.copy);
             return a2;
         }
 
