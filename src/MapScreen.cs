@@ -613,6 +613,8 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 		return 0;
 	    case MapScreen.ClickArea.STRAT:
 		StratMapClick();
+		UpdateScreen();
+		DrawScreen(g);
 		return 0;
 	    case MapScreen.ClickArea.BOARD:
 		return OperMapClick(clickType, g);

@@ -45,6 +45,11 @@ namespace BattleMeister.Tests
             OnMouseDown(new MouseEventArgs(button, 1, x, y, 0));
         }
 
+        public void MoveTo(int x, int y)
+        {
+            OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+        }
+
         public void Continue()
         {
             ClickAt(ClientRectangle.Width - 60, ClientRectangle.Height - 35);
