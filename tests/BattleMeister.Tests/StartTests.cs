@@ -36,6 +36,7 @@ namespace BattleMeister.Tests
 
         [Theory]
         [InlineData("skirmish.scn", "skirmish.scn")]
+        [InlineData("borderwar.scn", "borderwar.scn")]
         [InlineData("skirmish.scn", "missing.scn")]
         [InlineData("ENDIDENT", "ENDID")]
         [InlineData("m:8:6:1:50", "m:8:6:1")]
@@ -48,7 +49,6 @@ namespace BattleMeister.Tests
             File.WriteAllText("damaged.scn", File.ReadAllText("skirmish.scn").Replace(from, to));
 
             Assert.Equal(from == to, new Scenario().load(from.EndsWith(".scn") ? to : "damaged.scn"));
-            Assert.True(new Scenario().load("borderwar.scn"));
         }
     }
 }
