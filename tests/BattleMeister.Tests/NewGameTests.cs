@@ -22,7 +22,7 @@ namespace BattleMeister.Tests
             f.Continue();
             Assert.Equal(MeisterForm.GameState.INTRO, f.gameState);
             f.Continue();
-            f.ClickAt(50, 140);              // Skirmish's box: Border War's is the one checked
+            f.ClickBox(0);                   // Skirmish's box: Border War's is the one checked
             Assert.Equal("Skirmish", Utility.scenario.title);
             f.Continue();
 

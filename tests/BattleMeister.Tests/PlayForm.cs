@@ -24,7 +24,7 @@ namespace BattleMeister.Tests
         {
             PlayForm f = Start();
             f.Continue();
-            f.ClickAt(50, 140 + scen * ((int)ImageHolder.arial14.GetHeight() + 8));
+            f.ClickBox(scen);
             f.Continue();
             return f;
         }
@@ -43,6 +43,12 @@ namespace BattleMeister.Tests
         public void ClickAt(int x, int y, MouseButtons button = MouseButtons.Left)
         {
             OnMouseDown(new MouseEventArgs(button, 1, x, y, 0));
+        }
+
+        // a box on the scenario screen (0 Skirmish, 1 Border War)
+        public void ClickBox(int scen)
+        {
+            ClickAt(50, 140 + scen * ((int)ImageHolder.arial14.GetHeight() + 8));
         }
 
         public void MoveTo(int x, int y)

@@ -24,7 +24,7 @@ namespace BattleMeister.Tests
             Assert.Equal(MeisterForm.GameState.SCENARIO, f.gameState);
             Assert.Equal("Skirmish", Utility.scenario.title);
 
-            f.ClickAt(50, 140 + (int)ImageHolder.arial14.GetHeight() + 8);
+            f.ClickBox(1);
             Assert.Equal("Border War", Utility.scenario.title);
             f.Continue();
 
