@@ -276,7 +276,11 @@ namespace BattleMeister
 			{
 				BattleDiv b = bdl.GetItem(i);
 				if (b.GetActive() == true && b.GetOwner() == col)
+				{
 				    FireTarget(i, col, dispFlag);
+				    if (i >= bdl.Length || bdl.GetItem(i) != b)
+				    	i--;		// our target stood before us, the next firer moved into our place
+				}
 			}
 
 			// we can't wait until we draw this in draw loop, we don't know when it'll happen.

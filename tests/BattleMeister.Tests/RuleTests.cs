@@ -173,15 +173,9 @@ namespace BattleMeister.Tests
             }
         }
 
-        [Fact]
-        public void BattleRoundsAlternateFromTheDefendersUntilOneSideIsGone()
+        // opens the battle as Square does, presses Fight until it closes; returns the presses
+        static int Fight(DivList atk, DivList def)
         {
-            PlayForm.Start();
-            DivList atk = new DivList(), def = new DivList();
-            atk.AddDiv(new Div(ImageHolder.ArmyColor.RED, Div.Type.ARM, false, new Point(1, 1)));
-            Div inf = new Div(ImageHolder.ArmyColor.WHITE, Div.Type.INF, false, new Point(1, 1));
-            inf.setChp(10);
-            def.AddDiv(inf);
             int result, presses = 0;
             bool closed = false;
             Battle battle = new Battle(ref atk, "Red", ref def, "White", out result);
@@ -195,11 +189,44 @@ namespace BattleMeister.Tests
                 }
             });
             battle.ShowDialog();
+            return presses;
+        }
+
+        [Fact]
+        public void BattleRoundsAlternateFromTheDefendersUntilOneSideIsGone()
+        {
+            PlayForm.Start();
+            DivList atk = new DivList(), def = new DivList();
+            atk.AddDiv(new Div(ImageHolder.ArmyColor.RED, Div.Type.ARM, false, new Point(1, 1)));
+            Div inf = new Div(ImageHolder.ArmyColor.WHITE, Div.Type.INF, false, new Point(1, 1));
+            inf.setChp(10);
+            def.AddDiv(inf);
+            int presses = Fight(atk, def);
 
             Assert.Equal(3, presses);   // defenders fire, attackers fire, Fight ends it
             Assert.Equal(0, def.Length);
             Assert.Equal(1, atk.Length);
             Assert.True(atk.GetItem(0).getChp() < Div.ARM_HP);
+        }
+
+        [Fact]
+        public void EveryDefenderFiresWhenTheTargetStoodBeforeIt()
+        {
+            PlayForm.Start();
+            DivList atk = new DivList(), def = new DivList();
+            for (int i = 0; i < 2; i++)
+            {
+                Div inf = new Div(ImageHolder.ArmyColor.RED, Div.Type.INF, false, new Point(1, 1));
+                inf.setChp(10);
+                atk.AddDiv(inf);
+                def.AddDiv(new Div(ImageHolder.ArmyColor.WHITE, Div.Type.ARM, false, new Point(1, 1)));
+            }
+            int presses = Fight(atk, def);
+
+            Assert.Equal(2, presses);   // both armour fire in the defenders' round, Fight ends it
+            Assert.Equal(0, atk.Length);
+            Assert.Equal(Div.ARM_HP, def.GetItem(0).getChp());
+            Assert.Equal(Div.ARM_HP, def.GetItem(1).getChp());
         }
     }
 }
