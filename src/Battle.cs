@@ -197,10 +197,11 @@ namespace BattleMeister
 		
 		public void UpdateStatus(string value1, string value2, bool drawFlag)
 		{
+			string sav1 = statusLine1;
 			string sav = statusLine2;
 			statusLine1 = value1;
 			statusLine2 = value2;
-			if (drawFlag && !statusLine2.Equals(sav))
+			if (drawFlag && (!statusLine1.Equals(sav1) || !statusLine2.Equals(sav)))
 			{
 				UpdateScreen();
 				DrawScreen();

@@ -310,10 +310,11 @@ namespace BattleMeister
 		// draw a mouse-over-related info, i.e., to the left of the picture one line, to the right another
 		public void UpdateStatus(String value1, String value2, bool drawFlag, Graphics g)
 		{
+			string sav1 = statusLine1;
 			string sav = statusLine2;
 			statusLine1 = value1;
 			statusLine2 = value2;
-			if (drawFlag && !statusLine2.Equals(sav))
+			if (drawFlag && (!statusLine1.Equals(sav1) || !statusLine2.Equals(sav)))
 			{
 				UpdateScreen();
 				DrawScreen(g);

@@ -8,14 +8,8 @@ namespace BattleMeister.Tests
         // a checksum of the help area on the right, as the form draws it
         static long HelpArea(PlayForm f)
         {
-            Bitmap shot = new Bitmap(f.ClientRectangle.Width, f.ClientRectangle.Height);
-            using (Graphics g = Graphics.FromImage(shot))
-                f.DrawScreen(g);
-            long sum = 0;
-            for (int x = MapScreen.HELP_X; x < shot.Width; x += 2)
-                for (int y = MapScreen.HELP_Y; y < MapScreen.HELP_Y + 90; y += 2)
-                    sum = sum * 31 + shot.GetPixel(x, y).ToArgb();
-            return sum;
+            return PlayForm.Checksum(f.Shot(), new Rectangle(MapScreen.HELP_X, MapScreen.HELP_Y,
+                f.ClientRectangle.Width - MapScreen.HELP_X, 90));
         }
 
         [Fact]
@@ -62,6 +56,18 @@ namespace BattleMeister.Tests
             Assert.Equal(Div.Type.INF, built.getDivList().GetItem(0).type);
             Assert.True(built.areAllDivisionsMoved());
             Assert.Equal(1, Utility.board.getSquare(1, 1).numBuilds);
+        }
+
+        [Fact]
+        public void BuildScreenDescribesEachDivisionUnderTheMouse()
+        {
+            PlayForm f = PlayForm.Play(0);   // Skirmish: infantry #10 and #11 at (2,2)
+            f.ClickSquare(2, 2);
+            Rectangle status = new Rectangle(30, 485, 400, 50);
+            f.MoveTo(52, 152);
+            long over10 = PlayForm.Checksum(f.Shot(), status);
+            f.MoveTo(102, 152);
+            Assert.NotEqual(over10, PlayForm.Checksum(f.Shot(), status));
         }
     }
 }

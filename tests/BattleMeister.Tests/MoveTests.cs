@@ -11,8 +11,16 @@ namespace BattleMeister.Tests
         {
             PlayForm f = PlayForm.Play("west.scn");
             // the weakest healthy division (#10) comes selected; select the mechanized one (#12) too
-            PlayForm.OnDialog<ArmySplit>(d => { PlayForm.MouseClick(d, 152, 62); PlayForm.Press(d, "Move Selected"); });
+            long over10 = 0, over11 = 0;
+            PlayForm.OnDialog<ArmySplit>(d =>
+            {
+                over10 = PlayForm.HoverStatus(d, new Point(52, 62), 165);
+                over11 = PlayForm.HoverStatus(d, new Point(102, 62), 165);
+                PlayForm.MouseClick(d, 152, 62);
+                PlayForm.Press(d, "Move Selected");
+            });
             f.ClickArmy(4, 2);
+            Assert.NotEqual(over10, over11);   // the status names the infantry division under the mouse
 
             for (Utility.HexDir dir = Utility.HexDir.N; dir <= Utility.HexDir.NW; dir++)
                 Assert.True(Utility.board.getSquare(Utility.getDirection(4, 2, dir)).getCanMove(), dir.ToString());

@@ -104,5 +104,33 @@ namespace BattleMeister.Tests
             typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(d, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         }
+
+        // what the form shows now
+        public Bitmap Shot()
+        {
+            Bitmap shot = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
+            using (Graphics g = Graphics.FromImage(shot))
+                DrawScreen(g);
+            return shot;
+        }
+
+        // a checksum of a part of a drawn screen
+        public static long Checksum(Bitmap shot, Rectangle r)
+        {
+            long sum = 0;
+            for (int x = r.X; x < r.Right; x += 2)
+                for (int y = r.Y; y < r.Bottom; y += 2)
+                    sum = sum * 31 + shot.GetPixel(x, y).ToArgb();
+            return sum;
+        }
+
+        // moves the mouse to p in a dialog; returns a checksum of its two status lines as it has drawn them
+        public static long HoverStatus(Form d, Point p, int statusY)
+        {
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(d, new object[] { new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0) });
+            Bitmap screen = (Bitmap)d.GetType().GetField("screen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d);
+            return Checksum(screen, new Rectangle(30, statusY, 400, 50));
+        }
     }
 }

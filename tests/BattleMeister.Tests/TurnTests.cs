@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -6,7 +7,7 @@ namespace BattleMeister.Tests
 {
     public class TurnTests
     {
-        static Point WhereIs(int divId)
+        internal static Point WhereIs(int divId)
         {
             for (int c = 0; c < Utility.board.getWmax(); c++)
                 for (int r = 0; r < Utility.board.getHmax(); r++)
@@ -19,6 +20,13 @@ namespace BattleMeister.Tests
             return new Point(-1, -1);
         }
 
+        // a point on the i-th attacker as the battle has placed it
+        static Point Attacker(Battle b, int i)
+        {
+            BattleDivList bdl = (BattleDivList)typeof(Battle).GetField("bdl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(b);
+            return bdl.GetItem(i).GetLoc() + new Size(2, 2);
+        }
+
         [Fact]
         public void EndOfTurnFightsTheBattleAndTheWinnerTakesTheSquare()
         {
@@ -27,8 +35,15 @@ namespace BattleMeister.Tests
             f.ClickArmy(1, 2);
             f.ClickSquare(2, 2, MouseButtons.Right);
 
-            PlayForm.OnDialog<Battle>(b => b.Close());
+            long over10 = 0, over11 = 0;
+            PlayForm.OnDialog<Battle>(b =>
+            {
+                over10 = PlayForm.HoverStatus(b, Attacker(b, 0), 475);
+                over11 = PlayForm.HoverStatus(b, Attacker(b, 1), 475);
+                b.Close();
+            });
             f.Continue();
+            Assert.NotEqual(over10, over11);   // the status names the armour division under the mouse
 
             Square sq = Utility.board.getSquare(2, 2);
             Assert.Equal(ImageHolder.ArmyColor.RED, sq.own);

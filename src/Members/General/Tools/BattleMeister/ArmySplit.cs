@@ -92,11 +92,12 @@ namespace BattleMeister
         // update the status and header lines
         public void UpdateStatus(string value1, string value2, bool drawFlag)
         {
+            string oldstat1 = this.statusLine1;
             string oldstat2 = this.statusLine2;
 
             statusLine1 = value1;
             statusLine2 = value2;
-            if (drawFlag && (!statusLine2.Equals(oldstat2))) {
+            if (drawFlag && (!statusLine1.Equals(oldstat1) || !statusLine2.Equals(oldstat2))) {
                 UpdateScreen();
                 DrawScreen();
             }
