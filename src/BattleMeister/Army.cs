@@ -181,7 +181,7 @@ ENDUNIT
 		
 		public void MarkUnMoved(int strongestArmy)
 		{
-			this.divlist.MarkMoved(false, this.fromPt);
+			this.divlist.MarkMoved(false, this.toPt);
 			this.fromPt = this.toPt;
 			this.setArmyBitmap(strongestArmy);
 			return;

@@ -47,8 +47,8 @@ namespace BattleMeister
             /* create grid and initialize the sub-items */
             MyLog.WriteLine("HGrid:1: nrow=" + nrow + ", ncol=" + ncol);
             this.grid = new HGR_ITEM[HGRIDRMAX, HGRIDCMAX]; /* note this is REALLY big!! */
-            this.dmax = nrow;
-            this.omax = ncol;
+            this.dmax = this.nrow;
+            this.omax = this.ncol;
 
             int x, y, xx, yy;
             int r, c;
@@ -73,13 +73,13 @@ namespace BattleMeister
             yy = y;
 
             /* run across the horizontal extent (ncol) */
-            for (c = 0; c < ncol; c++)
+            for (c = 0; c < this.ncol; c++)
             {
                 /* calculate this one */
                 x = xx + sqWid * c;
 
                 /* run across the vertical extent (rows) */
-                for (r = 0; r < nrow; r++)
+                for (r = 0; r < this.nrow; r++)
                 {
                     /* calculate */
                     if ((c + odd) % 2 == 0)

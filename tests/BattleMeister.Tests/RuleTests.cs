@@ -134,6 +134,23 @@ namespace BattleMeister.Tests
             Assert.Equal(new Point(0, 0), odd.hwhere(10, 70));
             Assert.Equal(new Point(3, 2), even.hwhere(3 * 120 + 5, 2 * 130 + 65 + 5));
             Assert.Equal(new Point(-999, 0), even.hwhere(12 * 120 + 5, 10));
+
+            HGrid big = new HGrid(0, 0, 61, 61, 8, 8, 0);   // kept to 60x60
+            Assert.Equal(new Point(58, 59), big.hwhere(58 * 8 + 1, 59 * 8 + 1));
+        }
+
+        [Fact]
+        public void AnArmyMarkedUnmovedAtTheStartOfATurnHasItsDivisionsWhereItStands()
+        {
+            PlayForm.Play("west.scn");
+            Army a = Utility.board.getSquare(4, 2).getArmy1();
+            a.MarkMoved(new Point(4, 3), Utility.board.getStrongest());
+            a.MarkUnMoved(Utility.board.getStrongest());
+
+            Div d = a.getDivList().GetItem(0);
+            Assert.Equal(new Point(4, 3), d.fromXY);
+            Assert.Equal(new Point(4, 3), d.toXY);
+            Assert.False(d.isMoved);
         }
 
         [Fact]
