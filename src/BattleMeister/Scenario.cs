@@ -439,7 +439,7 @@ namespace BattleMeister
             logit(MyLog.Level.MODERATE);
 
             /************* open file **************/
-            try { fs1 = File.OpenWrite(fname); }
+            try { fs1 = File.Create(fname); }
             catch (Exception e)
             {
                 MyLog.WriteLine("Scenario.save: failed to open file " + fname);
