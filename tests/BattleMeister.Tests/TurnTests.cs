@@ -7,7 +7,7 @@ namespace BattleMeister.Tests
 {
     public class TurnTests
     {
-        internal static Point WhereIs(int divId)
+        static Point WhereIs(int divId)
         {
             for (int c = 0; c < Utility.board.getWmax(); c++)
                 for (int r = 0; r < Utility.board.getHmax(); r++)
