@@ -16,8 +16,8 @@ namespace BattleMeister
         string statusLine2 = "";
         StringFormat hdFormat;
 
-        BattleDiv[] bdA = new BattleDiv[16];
-        Point[] movingPt = new Point[16];
+        BattleDiv[] bdA = new BattleDiv[BuildScreen.NUM_BOXES];
+        Point[] movingPt = new Point[BuildScreen.NUM_BOXES];
         DivList divPerm;    // the division lists from and to main area
         DivList divTemp;    // use these two lists to init this class and 'return values'
 
@@ -75,7 +75,7 @@ namespace BattleMeister
             perml.Clear();
             templ.Clear();
             BattleDiv bd;
-            for (int i = 0; i < 16; i++) {
+            for (int i = 0; i < BuildScreen.NUM_BOXES; i++) {
                 bd = bdA[i];
                 if (bd != null) {
                     // unloading
@@ -117,7 +117,7 @@ namespace BattleMeister
             MyLog.WriteLine("CancelButton_Click:1: ");
             
             // set all the divisions inactive == none can move
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < BuildScreen.NUM_BOXES; i++)
                 if (bdA[i] != null)
                     bdA[i].SetActive(false);
             UnloadBatDivList(ref divPerm, ref divTemp);
@@ -130,7 +130,7 @@ namespace BattleMeister
             int i;
 
             // set all the divisions active == move all
-            for (i = 0; i < 16; i++) {
+            for (i = 0; i < BuildScreen.NUM_BOXES; i++) {
                 BattleDiv bd = bdA[i];
                 if (isUnmovedBd(bd)) {
                     bd.SetActive(true);
@@ -161,7 +161,7 @@ namespace BattleMeister
             BattleDiv bd;
             Div div;
             int strongest = Utility.board.getStrongest();
-            for (i = 0; i < 16; i++) {
+            for (i = 0; i < BuildScreen.NUM_BOXES; i++) {
                 bd = bdA[i];
                 if(bd == null)
                     continue;
@@ -205,7 +205,7 @@ namespace BattleMeister
 
             Brush movebrush = ImageHolder.ArmyColorToBrush(_movcolor);
 
-            for (i = 0; i < 16; i++) {
+            for (i = 0; i < BuildScreen.NUM_BOXES; i++) {
                 bd = bdA[i];
                 if (bd != null) {
                     bd.draw(dc);
@@ -253,7 +253,7 @@ namespace BattleMeister
         // return -1 if none
         private int LocInArray(Point p)
         {
-            for (int i = 0; i < 16; i++) {
+            for (int i = 0; i < BuildScreen.NUM_BOXES; i++) {
                 BattleDiv bd = bdA[i];
                 if (bd != null) {
                     if (bd.LocInUnit(p))

@@ -139,8 +139,8 @@ namespace BattleMeister
 		public void UpdateStratMap(Graphics g)
 		{
 			int mxc, myr, mc, mr;
-			int stratLeft = 961;
-			int stratTop = 100;
+			int stratLeft = MapScreen.STRATMAP_X;
+			int stratTop = MapScreen.STRATMAP_Y;
 			
 			HGrid h = Utility.stratGrid;	// saves typing below
 
@@ -172,13 +172,13 @@ namespace BattleMeister
 
 			int WIDTH_OFFSET = 6;
 			
-			if (900 - WIDTH_OFFSET * 120 > 0)
+			if (MapScreen.MAPV_WIDTH - WIDTH_OFFSET * Square.SQUARE_WIDTH > 0)
 			{
 				WIDTH_OFFSET++;
 			}
 			
 			int HEIGHT_OFFSET = 5;
-			if (760 - HEIGHT_OFFSET * 130 > 0)
+			if (MapScreen.MAPV_HEIGHT - HEIGHT_OFFSET * Square.SQUARE_HEIGHT > 0)
 			{
 				HEIGHT_OFFSET++;
 			}
@@ -509,7 +509,7 @@ namespace BattleMeister
 		public ImageHolder.ArmyColor CheckWinner(Board.VICTORY vtype)
 		{
 			int c, r;
-			int maxarmy = 5;
+			int maxarmy = (int)ImageHolder.ArmyColor.NUM_SIDES;
 			
 			Square sq;
 			int invalidCnt = 0;

@@ -47,7 +47,7 @@ namespace BattleMeister
 			hdFormat.LineAlignment = StringAlignment.Center;
 			boardX = -1;
 			boardY = -1;
-			this.rlast = new Rectangle(GetUnitX(15)-5, GetUnitY(15)-5, 50, 60);
+			this.rlast = new Rectangle(GetUnitX(NUM_BOXES-1)-5, GetUnitY(NUM_BOXES-1)-5, 50, 60);
 			this.screen = new Bitmap(clientArea.Width, clientArea.Height);
 			CreateButtons();
 		}
@@ -126,10 +126,10 @@ namespace BattleMeister
 			int startY = 400;
 			int dY = 60;
 
-			continueButton = new MyButton(new Rectangle(clientArea.Width - B_CONT_WIDTH - 10, clientArea.Height - 50 - 10, B_CONT_WIDTH, 50), ImageHolder.arial14, "Continue", Brushes.Red, Brushes.Black, Brushes.White);
-			buildInfButton = new MyButton(new Rectangle(clientArea.Width - B_BUILD_WIDTH - 10, startY, B_BUILD_WIDTH, 50), ImageHolder.arial14, "Build Infantry ($"+50+")", Brushes.Red, Brushes.Black, Brushes.White);
-			buildMechButton = new MyButton(new Rectangle(clientArea.Width - B_BUILD_WIDTH - 10, startY+dY, B_BUILD_WIDTH, 50), ImageHolder.arial14, "Build Mechanized ($"+80+")", Brushes.Red, Brushes.Black, Brushes.White);
-			buildArmButton = new MyButton(new Rectangle(clientArea.Width - B_BUILD_WIDTH - 10, startY+dY*2, B_BUILD_WIDTH, 50), ImageHolder.arial14, "Build Armor ($"+120+")", Brushes.Red, Brushes.Black, Brushes.White);
+			continueButton = new MyButton(new Rectangle(clientArea.Width - B_CONT_WIDTH - 10, clientArea.Height - B_CONT_HEIGHT - 10, B_CONT_WIDTH, B_CONT_HEIGHT), ImageHolder.arial14, "Continue", Brushes.Red, Brushes.Black, Brushes.White);
+			buildInfButton = new MyButton(new Rectangle(clientArea.Width - B_BUILD_WIDTH - 10, startY, B_BUILD_WIDTH, B_BUILD_HEIGHT), ImageHolder.arial14, "Build Infantry ($"+Div.INF_COST+")", Brushes.Red, Brushes.Black, Brushes.White);
+			buildMechButton = new MyButton(new Rectangle(clientArea.Width - B_BUILD_WIDTH - 10, startY+dY, B_BUILD_WIDTH, B_BUILD_HEIGHT), ImageHolder.arial14, "Build Mechanized ($"+Div.MECH_COST+")", Brushes.Red, Brushes.Black, Brushes.White);
+			buildArmButton = new MyButton(new Rectangle(clientArea.Width - B_BUILD_WIDTH - 10, startY+dY*2, B_BUILD_WIDTH, B_BUILD_HEIGHT), ImageHolder.arial14, "Build Armor ($"+Div.ARM_COST+")", Brushes.Red, Brushes.Black, Brushes.White);
 		}
 		
 		public int bdaStrongest()
@@ -198,7 +198,7 @@ namespace BattleMeister
 		// anybody can build, not just the original owner
 		public void BuildNewUnit(Div.Type uType, int strongest)
 		{
-			if (bdA[15] != null)
+			if (bdA[NUM_BOXES-1] != null)
 			{
 				System.Windows.Forms.MessageBox.Show("No room to add a division!", "BattleMeister", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
@@ -212,9 +212,9 @@ namespace BattleMeister
 					ownPlayer.AdjustMoney(-unitCost);
 					Div d = new Div(_movcolor, uType, true, new Point(boardX, boardY));
 					
-					BattleDiv b = new BattleDiv(d, GetUnitX(15), GetUnitY(15), false, strongest);
+					BattleDiv b = new BattleDiv(d, GetUnitX(NUM_BOXES-1), GetUnitY(NUM_BOXES-1), false, strongest);
 					b.SetActive(true);
-					bdA[15] = b;
+					bdA[NUM_BOXES-1] = b;
 					Square sqr = Utility.board.getSquare(boardX, boardY);
 					sqr.numBuilds ++;
 				}

@@ -41,8 +41,8 @@ namespace BattleMeister
             if (starty < 0) this.starty = 0; else this.starty = starty;
 
             /* compute grid maximums, checking extent limits */
-            if (nrow >= 60) this.nrow = HGRIDRMAX; else if (nrow > 1) this.nrow = nrow; else this.nrow = 1;
-            if (ncol >= 60) this.ncol = HGRIDCMAX; else if (ncol > 1) this.ncol = ncol; else this.ncol = 1;
+            if (nrow >= HGRIDRMAX) this.nrow = HGRIDRMAX; else if (nrow > 1) this.nrow = nrow; else this.nrow = 1;
+            if (ncol >= HGRIDCMAX) this.ncol = HGRIDCMAX; else if (ncol > 1) this.ncol = ncol; else this.ncol = 1;
 
             /* create grid and initialize the sub-items */
             MyLog.WriteLine("HGrid:1: nrow=" + nrow + ", ncol=" + ncol);

@@ -107,7 +107,7 @@ namespace BattleMeister
             infBitmap = new Bitmap[(int)ArmyColor.NUM_SIDES, (int)ArmySize.NUM_ARMYSIZES, (int)ArmyAlpha.NUM_ALPHAS];
             mechBitmap = new Bitmap[(int)ArmyColor.NUM_SIDES, (int)ArmySize.NUM_ARMYSIZES, (int)ArmyAlpha.NUM_ALPHAS];
             armBitmap = new Bitmap[(int)ArmyColor.NUM_SIDES, (int)ArmySize.NUM_ARMYSIZES, (int)ArmyAlpha.NUM_ALPHAS];
-            terrainBitmap = new Bitmap[6, (int)TerrainLight.NUM_LIGHTS];
+            terrainBitmap = new Bitmap[(int)Square.Terrain.Count, (int)TerrainLight.NUM_LIGHTS];
 
             string ret;
 
@@ -283,7 +283,7 @@ namespace BattleMeister
         //-------------------------
         private static string CreateTerrainImages()
         {
-            for (int ter = 0; ter < 6; ++ter)
+            for (int ter = 0; ter < (int)Square.Terrain.Count; ++ter)
             {
                 Square.Terrain tType = (Square.Terrain)ter;
                 terrainBitmap[ter, (int)TerrainLight.LIGHT_100] = CreateTerImage(tType);
@@ -313,12 +313,12 @@ namespace BattleMeister
             if (ter != Square.Terrain.Water)
                 backBrush = Brushes.OliveDrab;
 
-            Bitmap newBmap = new Bitmap(120, 130, PixelFormat.Format32bppArgb);
+            Bitmap newBmap = new Bitmap(Square.SQUARE_WIDTH, Square.SQUARE_HEIGHT, PixelFormat.Format32bppArgb);
             if (newBmap == null)
                 return null;
 
             Graphics gr = Graphics.FromImage(newBmap);
-            gr.FillRectangle(backBrush, 0, 0, 120, 130);
+            gr.FillRectangle(backBrush, 0, 0, Square.SQUARE_WIDTH, Square.SQUARE_HEIGHT);
 
             Bitmap terImage;
             switch (ter)
@@ -342,8 +342,8 @@ namespace BattleMeister
 
             if (terImage != null)
             {
-                int blankX = (120 - terImage.Width) / 2;
-                int blankY = (130 - terImage.Height) / 2;
+                int blankX = (Square.SQUARE_WIDTH - terImage.Width) / 2;
+                int blankY = (Square.SQUARE_HEIGHT - terImage.Height) / 2;
                 gr.DrawImage(terImage, blankX, blankY);
             }
 
@@ -565,7 +565,7 @@ namespace BattleMeister
         public static Bitmap getTerrainBitmap(Square.Terrain tType, TerrainLight light)
         //------------------------
         {
-            if ((int)tType >= 6 || (int)light >= (int)TerrainLight.NUM_LIGHTS)
+            if ((int)tType >= (int)Square.Terrain.Count || (int)light >= (int)TerrainLight.NUM_LIGHTS)
             {
                 MyLog.WriteLine("getTerrainBitmap: unknown terrain " + tType + "," + light + "!");
                 return null;

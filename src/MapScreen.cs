@@ -1022,8 +1022,8 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	gBig.FillRectangle(Brushes.Black, 0, 0, clientArea.Width*2, clientArea.Height*2);
 	Utility.board.draw(gBig);
 	gBig.Dispose();
-        g.DrawImage(bigscreen, new Rectangle(28, 28, MAPV_WIDTH, MAPV_HEIGHT), 
-	    new Rectangle(28, 28, MAPV_WIDTH, MAPV_HEIGHT), GraphicsUnit.Pixel);
+        g.DrawImage(bigscreen, new Rectangle(MAPV_X, MAPV_Y, MAPV_WIDTH, MAPV_HEIGHT), 
+	    new Rectangle(MAPV_X, MAPV_Y, MAPV_WIDTH, MAPV_HEIGHT), GraphicsUnit.Pixel);
 
 	updHelpArea(g);
 

@@ -96,14 +96,14 @@ namespace BattleMeister
             /* compute the xy center positions, for each hex, we could be doing this a lot... */
             MyLog.WriteLine("init:1.5: creating even grid");
             Utility.hgrid = new HGrid(0, 0, 12, 12,
-                120,
-                130, 0 /* even */);
+                Square.SQUARE_WIDTH,
+                Square.SQUARE_HEIGHT, 0 /* even */);
 
             /* compute the xy center positions, for each hex, we could be doing this a lot... */
             MyLog.WriteLine("init:1.8: creating even grid");
             Utility.ogrid = new HGrid(0, 0, 12, 12,
-                120,
-                130, 1 /* odd */);
+                Square.SQUARE_WIDTH,
+                Square.SQUARE_HEIGHT, 1 /* odd */);
 
 			/* read ring defs into thyeir repective static lists */
 			RingList.ReadRingFile(ref Utility.eringl, ref Utility.oringl);
@@ -128,8 +128,8 @@ namespace BattleMeister
 
             /* create a board from the board data section; it'll get loaded later */
             MyLog.WriteLine("init:2: calling new Board() at ms=" + Utility.GetNowMilliseconds());
-            if ((Utility.board = new Board(new Rectangle(28, 28,
-				    900, 760))) == null)
+            if ((Utility.board = new Board(new Rectangle(MapScreen.MAPV_X, MapScreen.MAPV_Y,
+				    MapScreen.MAPV_WIDTH, MapScreen.MAPV_HEIGHT))) == null)
             {
                 MyLog.WriteLine("failed to allocate Board");
                 return false;
@@ -162,7 +162,7 @@ namespace BattleMeister
             /* compute the xy center positions, for each hex, we could be doing this a lot... */
             /* NOTE: +4 on each here to make sure the user can't move off the map;
              * if a 'hot' oversize square occcurs, the borders just collapse into one! :-) */
-            Utility.stratGrid = new HGrid(961, 100, Utility.board.getWmax()+4, Utility.board.getHmax()+4,  8, 8, 0);
+            Utility.stratGrid = new HGrid(MapScreen.STRATMAP_X, MapScreen.STRATMAP_Y, Utility.board.getWmax()+4, Utility.board.getHmax()+4,  Board.STRAT_SQ_WIDTH, Board.STRAT_SQ_WIDTH, 0);
 
             /* success - we're through, so return to caller */
             return true;

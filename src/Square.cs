@@ -136,7 +136,7 @@ namespace BattleMeister
             int ygrid = Utility.mapYtoGrid(row);
 
             //  If off map , set to empty area
-            if (xgrid < 0 || xgrid >= 60 || ygrid < 0 || ygrid >= 60)
+            if (xgrid < 0 || xgrid >= HGrid.HGRIDCMAX || ygrid < 0 || ygrid >= HGrid.HGRIDRMAX)
             {
                 screenArea = new Rectangle(-999, -999, 0, 0);
                 army1ScreenArea = new Rectangle(-999, -999, 0, 0);

@@ -27,7 +27,7 @@ namespace BattleMeister
         {
             clientArea = cArea;
             headerArea = new Rectangle(0, HEADER_Y, clientArea.Width, HEADER_HEIGHT);
-            messageArea = new Rectangle(0, MESSAGE1_Y, clientArea.Width, 50);
+            messageArea = new Rectangle(0, MESSAGE1_Y, clientArea.Width, MESSAGE1_HEIGHT);
             winnerName = "";
             winnerBrush = Brushes.Black;
 
@@ -37,7 +37,7 @@ namespace BattleMeister
 
             screen = new Bitmap(clientArea.Width, clientArea.Height);
             continueButton = new MyButton(
-                new Rectangle(clientArea.Width - B_CONT_WIDTH - 10, clientArea.Height - 50-10, B_CONT_WIDTH, B_CONT_HEIGHT),
+                new Rectangle(clientArea.Width - B_CONT_WIDTH - 10, clientArea.Height - B_CONT_HEIGHT-10, B_CONT_WIDTH, B_CONT_HEIGHT),
                 ImageHolder.arial14,
                 "Continue",
                 Brushes.Red,
