@@ -300,12 +300,10 @@ namespace BattleMeister
 			int targetIdx = bdl.GetTarget(col);		// index of the unit it fires at
 			if (targetIdx == -1)
 				return;			// all gone
-			int atker = fireIdx;
-			int defer = targetIdx;
 			
 			int i;
 			BattleDiv attacker = bdl.GetItem(fireIdx);
-			BattleDiv target = bdl.GetItem(defer);
+			BattleDiv target = bdl.GetItem(targetIdx);
 			int dmg = attacker.calcDamage(target);
 			int dchp;
 			
@@ -341,7 +339,7 @@ namespace BattleMeister
 			dchp -= dmg;
 			if (dchp <= 0)
 			{
-				bdl.RemoveIdx(defer);
+				bdl.RemoveIdx(targetIdx);
 				if (dispFlag == true)
 				{
 					ImageHolder._shortScream.Play();

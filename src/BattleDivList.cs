@@ -48,12 +48,10 @@ namespace BattleMeister
 		
 		public int GetTarget(ImageHolder.ArmyColor ourside)
 		{
-			int c;
 			int which = 1 + Utility.random.Next(30);	// to give a unit multiple chances (improves targeting)
 			int start = which;
 			while (true)
 			{
-				c = 0;
 				for (int i = 0;  i < Length;  i ++)
 				{
 					BattleDiv bdiv = divlist[i];

@@ -186,7 +186,7 @@ namespace BattleMeister
         public void draw(Graphics g)
         {
             if (screenArea.Width < 1 || screenArea.Height < 1) return;  //  off display, don't show
-            g.DrawImage((Image)terrainBitmap, screenArea.X, screenArea.Y);
+            g.DrawImage(terrainBitmap, screenArea.X, screenArea.Y);
 
             drawBorder(g);
 
@@ -194,17 +194,17 @@ namespace BattleMeister
             if (army1 != null)
             {
                 bmp = army1.getBitmap();
-                g.DrawImage((Image)bmp, army1ScreenArea.X, army1ScreenArea.Y);
+                g.DrawImage(bmp, army1ScreenArea.X, army1ScreenArea.Y);
             }
             if (army2 != null)
             {
                 bmp = army2.getBitmap();
-                g.DrawImage((Image)bmp, army2ScreenArea.X, army2ScreenArea.Y);
+                g.DrawImage(bmp, army2ScreenArea.X, army2ScreenArea.Y);
             }
             if (tempArmy != null)
             {
                 bmp = tempArmy.getBitmap();
-                g.DrawImage((Image)bmp, tempArmyScreenArea.X, tempArmyScreenArea.Y);
+                g.DrawImage(bmp, tempArmyScreenArea.X, tempArmyScreenArea.Y);
             }
         }
 
@@ -212,7 +212,6 @@ namespace BattleMeister
         {
             //  Armies have an image area, square only has the hex area
             Point mousePoint = new Point(mx, my);
-            Point mousePointSq = new Point(mx-28, my-28);
             if (screenArea.Contains(mousePoint))
             {
                 if (army1ScreenArea.Contains(mousePoint)) return MouseArea.ARMY1;
@@ -288,8 +287,6 @@ namespace BattleMeister
         public void MergeArmy1T(int strongestArmy)
         {
             //  Remap bitmap later after merge
-            Army saveArmy1 = army1;
-            Army saveArmyT = tempArmy;
             if (tempArmy != null)
             {
                 if (army1 != null)
@@ -397,10 +394,6 @@ namespace BattleMeister
 
             ImageHolder._shoot.Play();
 
-            int a, d;
-            a = army1.getStrength();
-            d = army2.getStrength();
-            
             MyLog.WriteLine("DoCombat:5:\n");
 
             //  Create DivLists to send to the Battle

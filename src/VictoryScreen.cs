@@ -63,14 +63,14 @@ namespace BattleMeister
 
         public void DrawScreen(Graphics g)
         {
-            g.DrawImage((Image)screen, 0, 0);
+            g.DrawImage(screen, 0, 0);
         }
 
         public void UpdateScreen()
         {
             Graphics myg;
 
-            myg = Graphics.FromImage((Image)screen);
+            myg = Graphics.FromImage(screen);
             myg.FillRectangle(Brushes.OliveDrab, 0, 0, clientArea.Width, clientArea.Height);
             myg.DrawString("Victory!", ImageHolder.arial48, winnerBrush, headerArea, hdFormat);
             string msg = winnerName + " won on turn " + turn;
