@@ -281,7 +281,7 @@ namespace BattleMeister
 			
 			int maxStrength = perml.strongestCombatValue();
 			if (maxStrength < 1)
-				maxStrength = B_CONT_WIDTH;
+				maxStrength = 100;
 				
 			MyLog.WriteLine("LoadBatDivA:1: permlen="+perml.Length);
 			for (int i = 0;  i < perml.Length;  i ++)

@@ -400,14 +400,14 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	MyLog.WriteLine("CompMove:3.5: After move (before removal), to army:", MyLog.Level.MODERATE); 
 	ta.logit(MyLog.Level.MODERATE);
 
-	int armyIdx = Utility.board.StrongestArmy();
-	ta.setArmyBitmap(armyIdx);			// Make sure bitmap is correct
+	int strongestArmy = Utility.board.StrongestArmy();
+	ta.setArmyBitmap(strongestArmy);			// Make sure bitmap is correct
 	if(dlf.Length < 1)				// no more army in fa
 	{
 	    MyLog.WriteLine("CompMove:4: fromSq army removed");
 	    fsq.setArmy1(null);
 	}
-	else	fa.setArmyBitmap(armyIdx);			// Make sure bitmap is correct
+	else	fa.setArmyBitmap(strongestArmy);			// Make sure bitmap is correct
 
 	UpdateScreen();
 	DrawScreen(g);
@@ -991,7 +991,7 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 		    startX = HELP_X + (w - totalWidth)/2;
 		    hVar = startX;
 
-		    hStart += B_CONT_HEIGHT;
+		    hStart += 50;
 		}
 	    }
 	}
@@ -1263,20 +1263,20 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	ArmySplit armySplitDlg = new ArmySplit(ref dlf, ref dlt, out argLen, pname);
 	armySplitDlg.ShowDialog();
 
-	int armyIdx = Utility.board.StrongestArmy();
+	int strongestArmy = Utility.board.StrongestArmy();
 
 	//match the image for the new shape.
 	if(dlf.Length < 1) sq.setArmy1(null);
 	else
 	{
 	    a.setDivList(dlf);
-	    a.setArmyBitmap(armyIdx);
+	    a.setArmyBitmap(strongestArmy);
 	}
 
 	Army tArmy = null;
 	if(dlt.Length > 0)
 	{
-	    tArmy = new Army(curSide, Utility.GetNextId(), sq, dlt, armyIdx);
+	    tArmy = new Army(curSide, Utility.GetNextId(), sq, dlt, strongestArmy);
 
 	    sq.setTempArmy(tArmy);
 	    Utility.currentArmy = tArmy;
