@@ -62,59 +62,69 @@ namespace BattleMeister
             }
 
             /************* read the file, lines until EOF **************/
-            /* IDENT - read the IDENT section */
-            if (readIdent(fs1) < 0)
+            try
             {
-                MyLog.WriteLine("Scenario.load: Unable to load IDENT section, rc=" + rc + "!");
-                fs1.Close();
-                return false;
-            }
+                /* IDENT - read the IDENT section */
+                if (readIdent(fs1) < 0)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load IDENT section, rc=" + rc + "!");
+                    fs1.Close();
+                    return false;
+                }
 
-            /* TITLE - read the TITLE section */
-            if (readTitle(fs1) < 0)
-            {
-                MyLog.WriteLine("Scenario.load: Unable to load TITLE section, rc=" + rc + "!");
-                fs1.Close();
-                return false;
-            }
+                /* TITLE - read the TITLE section */
+                if (readTitle(fs1) < 0)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load TITLE section, rc=" + rc + "!");
+                    fs1.Close();
+                    return false;
+                }
 
-            /* DESC - read the DESC section */
-            if (readDesc(fs1) < 0)
-            {
-                MyLog.WriteLine("Scenario.load: Unable to load DESC section, rc=" + rc + "!");
-                fs1.Close();
-                return false;
-            }
+                /* DESC - read the DESC section */
+                if (readDesc(fs1) < 0)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load DESC section, rc=" + rc + "!");
+                    fs1.Close();
+                    return false;
+                }
 
-            /* PARMS - read the PARMS section */
-            if (parms.readParms(fs1) < 0)
-            {
-                MyLog.WriteLine("Scenario.load: Unable to load PARMS section, rc=" + rc + "!");
-                fs1.Close();
-                return false;
-            }
+                /* PARMS - read the PARMS section */
+                if (parms.readParms(fs1) < 0)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load PARMS section, rc=" + rc + "!");
+                    fs1.Close();
+                    return false;
+                }
 
-            /* SIDE - read the SIDE section, add alliances and players */
-            if (readSide(fs1, parms.getWmax(), parms.getHmax()) < 0)
-            {
-                MyLog.WriteLine("Scenario.load: Unable to load SIDE section, rc=" + rc + "!");
-                fs1.Close();
-                return false;
-            }
+                /* SIDE - read the SIDE section, add alliances and players */
+                if (readSide(fs1, parms.getWmax(), parms.getHmax()) < 0)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load SIDE section, rc=" + rc + "!");
+                    fs1.Close();
+                    return false;
+                }
 
-            /* BOARD - read the BOARD section */
-            if (readBoard(fs1, parms.getWmax(), parms.getHmax()) < 0)
-            {
-                MyLog.WriteLine("Scenario.load: Unable to load BOARD section, rc=" + rc + "!");
-                fs1.Close();
-                return false;
-            }
+                /* BOARD - read the BOARD section */
+                if (readBoard(fs1, parms.getWmax(), parms.getHmax()) < 0)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load BOARD section, rc=" + rc + "!");
+                    fs1.Close();
+                    return false;
+                }
 
-            /* UNIT - read the UNIT section */
-            String rv;
-            if ((rv = unlist.readUnit(fs1)) != null)
+                /* UNIT - read the UNIT section */
+                String rv;
+                if ((rv = unlist.readUnit(fs1)) != null)
+                {
+                    MyLog.WriteLine("Scenario.load: Unable to load UNIT section, result=" + rv + "!");
+                    fs1.Close();
+                    return false;
+                }
+            }
+            catch (Exception e)
             {
-                MyLog.WriteLine("Scenario.load: Unable to load UNIT section, result=" + rv + "!");
+                MyLog.WriteLine("Scenario.load: failed to read " + fname);
+                MyLog.WriteLine("Exception is: " + e.ToString());
                 fs1.Close();
                 return false;
             }
@@ -386,7 +396,7 @@ namespace BattleMeister
                     }
 
                     /* add the new player to the current alliance */
-                    if (current_alliance.add_player(Utility.ColorLetterToColor(fields[1][0]),
+                    if (current_alliance == null || current_alliance.add_player(Utility.ColorLetterToColor(fields[1][0]),
                         fields[2], fields[3][0], fields[4], int.Parse(fields[5])) == null)
                     {
                         MyLog.WriteLine("readSide: can't add player " + fields[1][0] + "!");

@@ -41,6 +41,8 @@ namespace BattleMeister.Tests
         [InlineData("ENDIDENT", "ENDID")]
         [InlineData("m:8:6:1:50", "m:8:6:1")]
         [InlineData("p:w:White Empire:c:white.gif:300", "p:w:White Empire:c:300")]
+        [InlineData("a:West:1", "# a:West:1")]
+        [InlineData("a:East:2", "a:East:two")]
         [InlineData("7:5:w:1:0:0", "8:5:w:1:0:0")]
         [InlineData("ENDDIV", "ENDDIVX")]
         public void ScenarioFileLoadsOnlyWhenWhole(string from, string to)
