@@ -65,8 +65,8 @@ namespace BattleMeister
             }
 
             /* The first hex location is at startx, starty */
-            x = startx;
-            y = starty;
+            x = this.startx;
+            y = this.starty;
 
             /* Save some local defaults for leftmost rect in a grid row */
             xx = x;

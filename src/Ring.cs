@@ -108,8 +108,9 @@ namespace BattleMeister
 
                 /* store the text, continue reading */
                 string[] fields = s.Split(new Char[] { ':' });
-                if (fields.Length != 2) return -2;
-                pt = new Point(int.Parse(fields[0]), int.Parse(fields[1]));
+                int x, y;
+                if (fields.Length != 2 || !int.TryParse(fields[0], out x) || !int.TryParse(fields[1], out y)) return -2;
+                pt = new Point(x, y);
                 this.ptlist.Add(pt);
             }
 

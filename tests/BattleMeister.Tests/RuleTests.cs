@@ -137,6 +137,7 @@ namespace BattleMeister.Tests
 
             HGrid big = new HGrid(0, 0, 61, 61, 8, 8, 0);   // kept to 60x60
             Assert.Equal(new Point(58, 59), big.hwhere(58 * 8 + 1, 59 * 8 + 1));
+            Assert.Equal(new Point(0, 0), new HGrid(-50, -50, 2, 2, 120, 130, 0).hpixel(0, 0).Location);   // starts at 0
         }
 
         [Fact]
@@ -182,6 +183,8 @@ namespace BattleMeister.Tests
                 Assert.Equal(-1, RingList.ReadRingFile(ref Utility.eringl, ref Utility.oringl));
                 File.WriteAllText("ring", "STARTRINGL\nSTARTRINGI\n0:0\nENDRINGI\nENDRINGL\nSTARTRINGL\n0:0\n");
                 Assert.Equal(-20 - 10, RingList.ReadRingFile(ref Utility.eringl, ref Utility.oringl));
+                File.WriteAllText("ring", "STARTRINGL\nSTARTRINGI\n0:zero\nENDRINGI\nENDRINGL\n");
+                Assert.Equal(-10 - 2, RingList.ReadRingFile(ref Utility.eringl, ref Utility.oringl));
             }
             finally
             {
