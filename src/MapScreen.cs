@@ -357,7 +357,7 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	    }
 
 	    // remove units from the list that don't fit.
-	    while( (mdl.Length > 0) && (ta.getDivList().Length + mdl.Length >= 16) )
+	    while( (mdl.Length > 0) && (ta.getDivList().Length + mdl.Length > 16) )
 	    {
 		if(!mdl.RemoveIdx(mdl.Length -1))	// remove last Unit in list
 		    break;

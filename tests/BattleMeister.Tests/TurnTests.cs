@@ -69,6 +69,19 @@ namespace BattleMeister.Tests
             // from (1,2) one hex east, and no further that turn
             Assert.Equal(2, WhereIs(20).X);
             Assert.Equal(WhereIs(20), WhereIs(21));
+
+            // a friendly square holding 15 divisions takes one more
+            Square from = Utility.board.getSquare(1, 0), to = Utility.board.getSquare(2, 0);
+            DivList full = new DivList(), two = new DivList();
+            for (int i = 0; i < 15; i++) full.AddDiv(new Div(ImageHolder.ArmyColor.WHITE, Div.Type.INF, false, new Point(2, 0)));
+            for (int i = 0; i < 2; i++) two.AddDiv(new Div(ImageHolder.ArmyColor.WHITE, Div.Type.INF, false, new Point(1, 0)));
+            to.setArmy1(new Army(ImageHolder.ArmyColor.WHITE, Utility.GetNextId(), to, full, 1));
+            from.setArmy1(new Army(ImageHolder.ArmyColor.WHITE, Utility.GetNextId(), from, two, 1));
+            MapScreen map = (MapScreen)typeof(MeisterForm).GetField("mapScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            using (Graphics g = f.CreateGraphics())
+                map.CompMove(new Point(1, 0), new Point(2, 0), null, g);
+            Assert.Equal(16, to.getArmy1().getDivList().Length);
+            Assert.Equal(1, from.getArmy1().getDivList().Length);
         }
     }
 }
