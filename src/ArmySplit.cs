@@ -300,6 +300,8 @@ namespace BattleMeister
 				{
 					components.Dispose();
 				}
+				screen.Dispose();
+				hdFormat.Dispose();
 			}
 			base.Dispose( disposing );
 		}

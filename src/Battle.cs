@@ -20,6 +20,13 @@ namespace BattleMeister
             {
                 components.Dispose();
             }
+			if (disposing)
+			{
+				screen.Dispose();
+				hdFormat.Dispose();
+				if (statusFont != null) statusFont.Dispose();
+				if (headerFont != null) headerFont.Dispose();
+			}
             base.Dispose(disposing);
 		}
 		

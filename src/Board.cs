@@ -248,6 +248,7 @@ namespace BattleMeister
 				g.DrawLine(redPen, dest.X + boxSideLen, dest.Y, dest.X + boxSideLen, dest.Y + boxSideLen);
 			}
 			
+			redPen.Dispose();
 			return;
 		}
 		

@@ -180,6 +180,7 @@ namespace BattleMeister
 
             if ((bmap = new Bitmap(image)) == null)
                 return "Unable to create " + path + " Bitmap!";
+            image.Dispose();
 
             if (bmap.PixelFormat != PixelFormat.Format32bppArgb)
                 return "Didn't get expected 32bpp format for " + path + "!";
@@ -199,12 +200,14 @@ namespace BattleMeister
             {
                 Pen drawHealthPenGreen = new Pen(Brushes.LightGreen, 2.0F);
                 g.DrawLine(drawHealthPenGreen, pt, new Point(pt.X + greenWidth, pt.Y));
+                drawHealthPenGreen.Dispose();
             }
 
             if (redWidth > 0)
             {
                 Pen drawHealthPenRed = new Pen(Brushes.Red, 2.0F);
                 g.DrawLine(drawHealthPenRed, new Point(pt.X + greenWidth, pt.Y), new Point(pt.X + greenWidth + redWidth, pt.Y));
+                drawHealthPenRed.Dispose();
             }
         }
 
@@ -221,6 +224,7 @@ namespace BattleMeister
 
             if ((bmap = new Bitmap(image)) == null)
                 return "Unable to create red" + imtype + "1Bitmap!";
+            image.Dispose();
 
             setCSOBitmap(ref bmap, cso, ArmyColor.RED, ArmySize.TINY, ArmyAlpha.ALPHA_100);
 
@@ -234,6 +238,7 @@ namespace BattleMeister
 
             if ((bmap = new Bitmap(image)) == null)
                 return "Unable to create red" + imtype + "2Bitmap!";
+            image.Dispose();
 
             setCSOBitmap(ref bmap, cso, ArmyColor.RED, ArmySize.SMALL, ArmyAlpha.ALPHA_100);
 
@@ -246,6 +251,7 @@ namespace BattleMeister
 
             if ((bmap = new Bitmap(image)) == null)
                 return "Unable to create red" + imtype + "3Bitmap!";
+            image.Dispose();
 
             setCSOBitmap(ref bmap, cso, ArmyColor.RED, ArmySize.MEDIUM, ArmyAlpha.ALPHA_100);
 
@@ -258,6 +264,7 @@ namespace BattleMeister
 
             if ((bmap = new Bitmap(image)) == null)
                 return "Unable to create red" + imtype + "4Bitmap!";
+            image.Dispose();
 
             setCSOBitmap(ref bmap, cso, ArmyColor.RED, ArmySize.LARGE, ArmyAlpha.ALPHA_100);
 
@@ -270,6 +277,7 @@ namespace BattleMeister
 
             if ((bmap = new Bitmap(image)) == null)
                 return "Unable to create red" + imtype + "5Bitmap!";
+            image.Dispose();
 
             setCSOBitmap(ref bmap, cso, ArmyColor.RED, ArmySize.HUGE, ArmyAlpha.ALPHA_100);
 
@@ -347,6 +355,7 @@ namespace BattleMeister
                 gr.DrawImage(terImage, blankX, blankY);
             }
 
+            gr.Dispose();
             return newBmap;
         }
 

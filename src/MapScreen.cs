@@ -1262,6 +1262,7 @@ MyLog.WriteLine("CompBuild:5: money after build: " + curPlayer.money);
 	if(pl != null)  pname = pl.name;
 	ArmySplit armySplitDlg = new ArmySplit(ref dlf, ref dlt, out argLen, pname);
 	armySplitDlg.ShowDialog();
+	armySplitDlg.Dispose();
 
 	int strongestArmy = Utility.board.StrongestArmy();
 

@@ -406,6 +406,7 @@ namespace BattleMeister
             d_player = al.get_player(dlist2.GetItem(0).own);
             Battle bat = new Battle(ref dlist1, a_player.name, ref dlist2, d_player.name, out attholdsq);
             bat.ShowDialog();
+            bat.Dispose();
 
             //  Outcome, a division may be missing from one of the divlists
             //  army 1: attacker
