@@ -45,6 +45,7 @@ namespace BattleMeister {
             _updateMethod = updateMeth;
             _refreshMethod = refreshMeth;
             _logFlag = logFlag;
+            intervalMs = intvl;
             MyLog.WriteLine("Animator: start at ms=" + Utility.GetNowMilliseconds());
             lastMs = 0;
             elapsedMs.Reset();
@@ -62,6 +63,7 @@ namespace BattleMeister {
         /// </summary>
         /// <param name="source">The timer.</param>
         /// <param name="e">Timer event data.</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
             double newMs = elapsedMs.ElapsedMilliseconds;

@@ -475,7 +475,7 @@ namespace BattleMeister
         /// <returns>Returns true on success.</returns>
         public bool write(FileStream fs)
         {
-            Utility.writeString(fs, "a:" + name + ":" + allnum + "\n");
+            if (!Utility.writeString(fs, "a:" + name + ":" + allnum + "\n")) return false;
             for (int pidx = 0; pidx < pllist.Count; pidx++)
             {
                 if (!pllist[pidx].write(fs)) return false;
@@ -557,11 +557,11 @@ namespace BattleMeister
             {
                 color = imageData[i];
                 aRed = (color & (int)bFilter.red) >> 16;
-                aRed = (aRed * perc / 100) << 16;
+                aRed = Math.Min(aRed * perc / 100, 255) << 16;
                 aGreen = (color & (int)bFilter.green) >> 8;
-                aGreen = (aGreen * perc / 100) << 8;
+                aGreen = Math.Min(aGreen * perc / 100, 255) << 8;
                 aBlue = (color & (int)bFilter.blue);
-                aBlue = (aBlue * perc / 100);
+                aBlue = Math.Min(aBlue * perc / 100, 255);
                 aAlpha = (color & (int)bFilter.alpha);
 
                 imageData[i] = aAlpha | aRed | aGreen | aBlue;
